@@ -8,14 +8,12 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-/// <summary>
-/// The host's part: loads scene 0, runs each input command as frames or pointer events, and
-/// prints a line of what the screen shows.
-/// </summary>
+// The host's part: loads scene 0, runs each input command as frames or pointer events, and prints a
+// line of what the screen shows.
 public static class Host
 {
-    private static readonly Dictionary<Renderer, Color> colors = new Dictionary<Renderer, Color>();
-    private static readonly Dictionary<Animator, bool> enabledAnimators = new Dictionary<Animator, bool>();
+    private static readonly Dictionary<Renderer, Color> colors = new();
+    private static readonly Dictionary<Animator, bool> enabledAnimators = new();
 
     public static void Begin()
     {
@@ -24,63 +22,44 @@ public static class Host
         Engine.Frame();
     }
 
-    /// <summary>
-    /// "KEY KEY … N" holds the keys for N frames; "click", "hover" or "leave" NAME points at the
-    /// scene's button NAME; "type TEXT" writes into the input field. Returns what it did not know.
-    /// </summary>
+    // "KEY KEY … N" holds the keys for N frames; "click", "hover" or "leave" NAME points at the
+    // scene's button NAME; "type TEXT" writes into the input field. Returns the words it did not know.
     public static string Run(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        string rest = line.Trim().Substring(words.Length > 0 ? words[0].Length : 0).Trim();
-        GameObject target = Engine.All<Transform>().Select(t => t.gameObject).FirstOrDefault(o => o.name == rest);
+        string rest = string.Join(" ", words.Skip(1));
+        GameObject target = Engine.All<Transform>().Find(t => t.name == rest)?.gameObject;
+        EventTriggerType pointer = words.FirstOrDefault() == "hover" ? EventTriggerType.PointerEnter : EventTriggerType.PointerExit;
         switch (words.FirstOrDefault())
         {
             case null:
                 return null;
-            case "click":
-                target?.GetComponent<Button>()?.onClick.Invoke();
-                return target?.GetComponent<Button>() == null ? "no button " + rest : null;
-            case "hover":
-            case "leave":
-                EventTriggerType type = words[0] == "hover" ? EventTriggerType.PointerEnter : EventTriggerType.PointerExit;
-                target?.GetComponent<EventTrigger>()?.triggers.Where(t => t.eventID == type).ToList().ForEach(t => t.callback.Invoke());
-                return target?.GetComponent<EventTrigger>() == null ? "no button " + rest : null;
-            case "type":
-                Text field = Engine.All<Text>().FirstOrDefault(t => t.name == "InputField");
-                if (field != null)
-                {
-                    field.text = line.Trim().Substring(4).Trim();
-                }
-                return field == null ? "no input field" : null;
+            case "click" when target?.GetComponent<Button>() != null:
+                target.GetComponent<Button>().onClick.Invoke();
+                return null;
+            case "hover" or "leave" when target?.GetComponent<EventTrigger>() != null:
+                target.GetComponent<EventTrigger>().triggers.FindAll(t => t.eventID == pointer).ForEach(t => t.callback.Invoke());
+                return null;
+            case "click" or "hover" or "leave":
+                return "no button " + rest;
+            case "type" when Engine.All<Text>().Find(t => t.name == "InputField") is Text field:
+                field.text = rest;
+                return null;
         }
-        List<KeyCode> keys = new List<KeyCode>();
-        List<string> unknown = new List<string>();
-        foreach (string word in words.Take(words.Length - 1))
-        {
-            if (Enum.TryParse(word, out KeyCode key))
-            {
-                keys.Add(key);
-            }
-            else
-            {
-                unknown.Add(word);
-            }
-        }
-        if (!int.TryParse(words.Last(), out int frames))
-        {
-            unknown.Add(words.Last());
-        }
+        KeyCode[] keys = words.SkipLast(1).Select(word => Enum.TryParse(word, out KeyCode key) ? key : KeyCode.None).ToArray();
+        int.TryParse(words[^1], out int frames);
         for (int i = 0; i < frames && !Engine.quit; i++)
         {
-            Engine.Frame(keys.ToArray());
+            Engine.Frame(keys);
         }
-        return unknown.Count > 0 ? "unknown: " + string.Join(" ", unknown) : null;
+        string unknown = string.Join(" ", words.Where((word, i) => i < words.Length - 1 ? keys[i] == KeyCode.None : frames == 0));
+        return unknown == "" ? null : "unknown: " + unknown;
     }
 
     // What the screen shows; the sounds, triggers, plays and changes are those since the last line.
     public static string Line()
     {
-        List<string> parts = new List<string> { "scene " + Engine.sceneIndex };
+        List<string> parts = new() { "scene " + Engine.sceneIndex };
         CharacterController player = UnityEngine.Object.FindObjectOfType<CharacterController>();
         if (player)
         {
@@ -93,34 +72,28 @@ public static class Host
         parts.AddRange(GUI.labels.Select(label => $"gui \"{label}\""));
         foreach (AudioSource source in Engine.All<AudioSource>())
         {
-            parts.AddRange(source.played.Select(p => Format("sound {0} pitch {1:F2}", p.clip?.name, p.pitch)));
+            parts.AddRange(source.played.Select(p => Format("sound {0} pitch {1:F2}", p.clip.name, p.pitch)));
             source.played.Clear();
         }
         foreach (Animator animator in Engine.All<Animator>())
         {
             parts.AddRange(animator.triggers.Select(t => $"{animator.name} trigger {t}"));
             animator.triggers.Clear();
-            if (enabledAnimators.TryGetValue(animator, out bool was) && !was && animator.enabled)
-            {
-                parts.Add(animator.name + " enabled");
-            }
+            parts.AddRange(enabledAnimators.TryGetValue(animator, out bool was) && !was && animator.enabled ? new[] { animator.name + " enabled" } : new string[0]);
             enabledAnimators[animator] = animator.enabled;
         }
         foreach (Renderer renderer in Engine.All<Renderer>())
         {
-            if (colors.TryGetValue(renderer, out Color was) && !was.Equals(renderer.material.color))
-            {
-                parts.Add($"{renderer.name} {renderer.material.color}");
-            }
+            parts.AddRange(colors.TryGetValue(renderer, out Color was) && !was.Equals(renderer.material.color) ? new[] { $"{renderer.name} {renderer.material.color}" } : new string[0]);
             colors[renderer] = renderer.material.color;
         }
         GameManager manager = GameManager.instance;
-        if (manager && manager.videoPlayer.plays > 0)
+        if (manager)
         {
-            parts.Add("glitch video played");
+            parts.AddRange(new[] { manager.rawImage, manager.blackImage }.Where(o => o.activeInHierarchy).Select(o => o.name + " shown"));
+            parts.AddRange(manager.videoPlayer.plays > 0 ? new[] { "glitch video played" } : new string[0]);
             manager.videoPlayer.plays = 0;
         }
-        parts.AddRange(new[] { manager?.rawImage, manager?.blackImage }.Where(o => manager && o.activeInHierarchy).Select(o => o.name + " shown"));
         parts.Add("cursor " + Cursor.lockState);
         return string.Join(" | ", parts);
     }

@@ -1,11 +1,20 @@
-// Stand-ins written for this project, not the makers' code, for the packages that src/ uses: Unity's
-// UI (UnityEngine.UI, UnityEngine.EventSystems), Events and Video modules, TextMeshPro (TMPro),
-// Cinemachine and DOTween (DG.Tweening). Only the members that src/ and the start call.
+// Stand-ins written for this project, not the makers' code, for Unity's SceneManagement, UI,
+// EventSystems, Events and Video modules, TextMeshPro (TMPro), Cinemachine and DOTween
+// (DG.Tweening): only the members that src/ and the start call.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        // The scene of the build list loads at the start of the next frame.
+        public static void LoadScene(int sceneBuildIndex) => Engine.pendingScene = sceneBuildIndex;
+    }
+}
 
 namespace UnityEngine.Events
 {
@@ -22,10 +31,7 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public enum EventTriggerType
-    {
-        PointerEnter, PointerExit
-    }
+    public enum EventTriggerType { PointerEnter, PointerExit }
 
     // The pointer's enter and exit listeners of a UI object.
     public class EventTrigger : MonoBehaviour
@@ -33,10 +39,10 @@ namespace UnityEngine.EventSystems
         public class Entry
         {
             public EventTriggerType eventID;
-            public UnityEvent callback = new UnityEvent();
+            public UnityEvent callback = new();
         }
 
-        public List<Entry> triggers = new List<Entry>();
+        public List<Entry> triggers = new();
     }
 }
 
@@ -61,7 +67,7 @@ namespace UnityEngine.UI
 
     public class Button : Behaviour
     {
-        public UnityEvent onClick = new UnityEvent();
+        public UnityEvent onClick = new();
     }
 }
 
@@ -89,16 +95,8 @@ namespace Cinemachine
     // Keeps its update methods; the camera's following is not rebuilt.
     public class CinemachineBrain : Behaviour
     {
-        public enum UpdateMethod
-        {
-            FixedUpdate, LateUpdate
-        }
-
-        public enum BrainUpdateMethod
-        {
-            FixedUpdate, LateUpdate
-        }
-
+        public enum UpdateMethod { FixedUpdate, LateUpdate }
+        public enum BrainUpdateMethod { FixedUpdate, LateUpdate }
         public UpdateMethod m_UpdateMethod;
         public BrainUpdateMethod m_BlendUpdateMethod;
     }
@@ -108,18 +106,13 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease
-    {
-        OutQuad, InBounce
-    }
+    public enum Ease { OutQuad, InBounce }
 
-    /// <summary>
-    /// Moves a value from where it was to its end over the duration, a step each frame, eased; calls
-    /// OnComplete once at the end. It ends with its target's object.
-    /// </summary>
+    // Moves a value from where it was to its end over the duration, a step a frame, eased, and then
+    // calls OnComplete once. It ends with its target's object.
     public class Tween
     {
-        private static readonly List<Tween> running = new List<Tween>();
+        private static readonly List<Tween> running = new();
         private Component target;
         private float duration, elapsed;
         private Action<float> apply;
@@ -128,9 +121,8 @@ namespace DG.Tweening
 
         internal static Tween Run(Component target, float duration, Action<float> apply)
         {
-            Tween tween = new Tween { target = target, duration = duration, apply = apply };
-            running.Add(tween);
-            return tween;
+            running.Add(new Tween { target = target, duration = duration, apply = apply });
+            return running[^1];
         }
 
         public Tween SetEase(Ease ease)
@@ -147,27 +139,15 @@ namespace DG.Tweening
 
         internal static void Step()
         {
+            running.RemoveAll(tween => !tween.target);
             foreach (Tween tween in running.ToArray())
             {
-                if (!tween.target)
-                {
-                    running.Remove(tween);
-                    continue;
-                }
-                tween.elapsed += Time.deltaTime;
-                float t = tween.duration > 0 ? Math.Min(tween.elapsed / tween.duration, 1) : 1;
+                float t = Math.Min((tween.elapsed += Time.deltaTime) / tween.duration, 1);
                 tween.apply(tween.ease == Ease.InBounce ? 1 - OutBounce(1 - t) : t * (2 - t));
                 if (t >= 1)
                 {
                     running.Remove(tween);
-                    try
-                    {
-                        tween.onComplete?.Invoke();
-                    }
-                    catch (Exception exception)
-                    {
-                        Console.WriteLine(exception);
-                    }
+                    tween.onComplete?.Invoke();
                 }
             }
         }
@@ -175,10 +155,8 @@ namespace DG.Tweening
         private static float OutBounce(float t)
         {
             const float n = 7.5625f, d = 2.75f;
-            if (t < 1 / d) return n * t * t;
-            if (t < 2 / d) return n * (t -= 1.5f / d) * t + 0.75f;
-            if (t < 2.5 / d) return n * (t -= 2.25f / d) * t + 0.9375f;
-            return n * (t -= 2.625f / d) * t + 0.984375f;
+            return t < 1 / d ? n * t * t : t < 2 / d ? n * (t -= 1.5f / d) * t + 0.75f
+                : t < 2.5f / d ? n * (t -= 2.25f / d) * t + 0.9375f : n * (t -= 2.625f / d) * t + 0.984375f;
         }
     }
 
