@@ -17,9 +17,9 @@ public class Checkpoint : MonoBehaviour
       if (other.TryGetComponent<CharacterController>(out CharacterController player))
       {
          Debug.Log($"<color=orange> <b>Player is trigged: {player} </b> </color>");
-         // Every entry overwrites the saved spawn; the child's local euler angles become the
+         // Every entry overwrites the saved spawn; the marker's world euler angles become the
          // respawn rotation.
-         CheckpointManager.instance.SavePosition(checkPointPosition.position,checkPointPosition.localEulerAngles );
+         CheckpointManager.instance.SavePosition(checkPointPosition.position,checkPointPosition.eulerAngles );
       }
    }
    private void Reset()

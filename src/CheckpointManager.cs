@@ -26,7 +26,7 @@ public class CheckpointManager : MonoBehaviour
       if (player)
       {
          player.transform.position = lastCheckpointPosition;
-         // Applies world euler angles, while Checkpoint passes the marker's local ones.
+         // Applies the marker's world euler angles that Checkpoint saved.
          player.transform.eulerAngles = lastCheckPointRotation;
       }
       else
