@@ -17,13 +17,14 @@ public static class Host
 
     public static void Begin()
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Engine.scenes = Scenes.BuildList;
         SceneManager.LoadScene(0);
         Engine.Frame();
     }
 
     // "KEY KEY … N" holds the keys for N frames; "click", "hover" or "leave" NAME points at the
-    // scene's button NAME; "type TEXT" writes into the input field. Returns the words it did not know.
+    // scene's button NAME; "type TEXT" writes into the input field. Returns what it did not know.
     public static string Run(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -46,14 +47,16 @@ public static class Host
                 field.text = rest;
                 return null;
         }
-        KeyCode[] keys = words.SkipLast(1).Select(word => Enum.TryParse(word, out KeyCode key) ? key : KeyCode.None).ToArray();
-        int.TryParse(words[^1], out int frames);
+        if (!int.TryParse(words[^1], out int frames) || !words.SkipLast(1).All(word => Enum.TryParse(word, out KeyCode _)))
+        {
+            return "unknown: " + line;
+        }
+        KeyCode[] keys = words.SkipLast(1).Select(Enum.Parse<KeyCode>).ToArray();
         for (int i = 0; i < frames && !Engine.quit; i++)
         {
             Engine.Frame(keys);
         }
-        string unknown = string.Join(" ", words.Where((word, i) => i < words.Length - 1 ? keys[i] == KeyCode.None : frames == 0));
-        return unknown == "" ? null : "unknown: " + unknown;
+        return null;
     }
 
     // What the screen shows; the sounds, triggers, plays and changes are those since the last line.
@@ -64,15 +67,15 @@ public static class Host
         if (player)
         {
             player.GetComponent<Animator>().floats.TryGetValue("speed", out float speed);
-            parts.Add(Format("player {0} facing {1:F0} speed {2:F2}", player.transform.position, player.transform.eulerAngles.y, speed));
+            parts.Add($"player {player.transform.position} facing {player.transform.eulerAngles.y:F0} speed {speed:F2}");
         }
-        parts.AddRange(Engine.All<Text>().Select(t => $"{t.name} \"{t.text}\"" + (t.color.a < 1 ? Format(" alpha {0:F1}", t.color.a) : "")));
+        parts.AddRange(Engine.All<Text>().Select(t => $"{t.name} \"{t.text}\"" + (t.color.a < 1 ? $" alpha {t.color.a:F1}" : "")));
         parts.AddRange(Engine.All<TextMeshProUGUI>().Select(t => $"{t.name} \"{t.text}\""));
-        parts.AddRange(Engine.All<Image>().Select(i => Format("{0} fill {1:F2}", i.name, i.fillAmount)));
+        parts.AddRange(Engine.All<Image>().Select(i => $"{i.name} fill {i.fillAmount:F2}"));
         parts.AddRange(GUI.labels.Select(label => $"gui \"{label}\""));
         foreach (AudioSource source in Engine.All<AudioSource>())
         {
-            parts.AddRange(source.played.Select(p => Format("sound {0} pitch {1:F2}", p.clip.name, p.pitch)));
+            parts.AddRange(source.played.Select(p => $"sound {p.clip.name} pitch {p.pitch:F2}"));
             source.played.Clear();
         }
         foreach (Animator animator in Engine.All<Animator>())
@@ -97,6 +100,4 @@ public static class Host
         parts.Add("cursor " + Cursor.lockState);
         return string.Join(" | ", parts);
     }
-
-    private static string Format(string format, params object[] args) => string.Format(CultureInfo.InvariantCulture, format, args);
 }

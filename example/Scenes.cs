@@ -41,9 +41,7 @@ public static class Scenes
         pointer.triggers[1].callback.AddListener(display.OnExit);
     }
 
-    // The level runs along +z: ground with a gap and the bridge's gap over a death plane, a block
-    // ahead of the start, the password digits, two checkpoints, the gate with its prompt, the riding
-    // platform, the crusher beside the path, the tile bridge and the finish line.
+    // The level runs along +z, over a death plane (README).
     public static void Level()
     {
         Make("Main Camera", null, new Vector3(0, 2, -6)).AddComponent<Camera>().gameObject.AddComponent<CinemachineBrain>();

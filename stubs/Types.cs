@@ -40,7 +40,7 @@ public struct Vector3
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
     public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-    public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+    public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 }
 
 // Holds its Euler angles: the level turns about y only.
@@ -66,7 +66,7 @@ public struct Color
     public static Color red => new Color(1, 0, 0);
     public static Color green => new Color(0, 1, 0);
     public static Color yellow => new Color(1, 0.92f, 0.016f);
-    public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F2}, {1:F2}, {2:F2}, {3:F2})", r, g, b, a);
+    public override string ToString() => $"RGBA({r:F2}, {g:F2}, {b:F2}, {a:F2})";
 }
 
 public static class ColorUtility
