@@ -125,7 +125,7 @@ public static class Time
 
 public enum KeyCode
 {
-    None, Space, A, D, E, S, W, UpArrow, DownArrow, RightArrow, LeftArrow, LeftShift
+    Space, A, D, E, S, W, UpArrow, DownArrow, RightArrow, LeftArrow, LeftShift
 }
 
 // The keys held are the ones the start gives the frame. GetAxis is not smoothed here.

@@ -127,7 +127,7 @@ public class MonoBehaviour : Behaviour
             awake = true;
             Engine.Send(this, "Awake");
         }
-        if (on != (active && enabled && !destroyed))
+        if (on != (active && enabled))
         {
             on = !on;
             Engine.Send(this, on ? "OnEnable" : "OnDisable");
@@ -291,7 +291,14 @@ internal static class Engine
         }
     }
 
-    private static void Each(string message) => All<MonoBehaviour>().Where(s => s.on).ToList().ForEach(s => Send(s, message));
+    // To each script still enabled when its turn comes.
+    private static void Each(string message)
+    {
+        foreach (MonoBehaviour script in All<MonoBehaviour>().Where(s => s.on))
+        {
+            Send(script, message);
+        }
+    }
 
     internal static void SendAll(GameObject target, string message, params object[] args)
     {
