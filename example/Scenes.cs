@@ -124,16 +124,17 @@ public static class Scenes
         bridge.ramList = new List<Transform>();
         for (int row = 1; row <= 4; row++)
         {
-            bridge.ramList.Add(Make("Row" + row, bridge.transform, new Vector3(0, 0, 54.5f + 3 * row)).transform);
+            Transform rowObject = Make("Row" + row, bridge.transform, new Vector3(0, 0, 54.5f + 3 * row)).transform;
             for (int tile = 0; tile < 3; tile++)
             {
                 BoxCollider ram = Box($"Tile{row}{tile}", new Vector3(1.3f * tile - 1.3f, -0.25f, 54.5f + 3 * row), new Vector3(1.2f, 0.5f, 2.9f));
-                ram.transform.parent = bridge.ramList[row - 1];
+                ram.transform.parent = rowObject;
                 ram.gameObject.layer = GroundLayer;
                 ram.gameObject.AddComponent<MeshRenderer>().material.color = new Color(0.5f, 0.5f, 0.5f);
                 ram.gameObject.AddComponent<Ram>();
             }
         }
+        Engine.Send(bridge, "Reset");
 
         BoxCollider finish = Box("Finish", new Vector3(0, 1.5f, 80), new Vector3(12, 3, 1), true);
         finish.gameObject.AddComponent<FinishTrigger>();

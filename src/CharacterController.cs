@@ -95,7 +95,7 @@ public class CharacterController : MonoBehaviour
         // this frame.
         if (moveDirection.magnitude > 0.1)
         {
-            Vector3 velocity = move.normalized + transform.forward * playerSettings.rigidbodyMoveSpeed;
+            Vector3 velocity = transform.forward * playerSettings.rigidbodyMoveSpeed;
             velocity.y = rigidbody.velocity.y;
             rigidbody.velocity = velocity;
         }

@@ -13,7 +13,7 @@ public class RamHolder : MonoBehaviour
 	{
 		foreach (var ram  in GetComponentsInChildren<Transform>())
 		{
-			ramList.Add(ram);
+			if (ram.parent == transform) ramList.Add(ram);
 		}
 		
 	}

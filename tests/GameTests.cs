@@ -62,9 +62,10 @@ public class GameTests
         Level();
         Animator animator = player.GetComponent<Animator>();
         Host.Run("W 1");
+        Assert.Equal("5", GUI.labels[0]);
         Assert.Equal(3, player.objectDistance, 2);
         Assert.Equal(25, animator.lookAtPosition.z - player.transform.position.z, 2);
-        Host.Run("W 25");
+        Host.Run("W 30");
         Assert.Equal(0.5f, animator.floats["speed"], 2);
         Assert.Equal(2.7f, player.transform.position.z, 2);
         Host.Run("W LeftShift 25");
