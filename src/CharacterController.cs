@@ -86,10 +86,6 @@ public class CharacterController : MonoBehaviour
 
     public void MoveWithRigidbody() // Moves the character using rigidbody component.
     {
-        Vector3 move = Vector3.zero;
-        move.x = Input.GetAxisRaw("Horizontal");
-        move.z = Input.GetAxisRaw("Vertical");
-        move *= Time.deltaTime;
         // Only the vertical velocity is kept from the previous frame, so gravity and jump impulses
         // survive. Horizontal motion follows transform.forward, which Rotate has already turned
         // this frame.

@@ -133,9 +133,8 @@ public static class Input
 {
     public static bool GetKey(KeyCode key) => Engine.keys.Contains(key);
     public static bool GetKeyDown(KeyCode key) => GetKey(key) && !Engine.lastKeys.Contains(key);
-    public static float GetAxis(string axisName) => GetAxisRaw(axisName);
 
-    public static float GetAxisRaw(string axisName)
+    public static float GetAxis(string axisName)
     {
         return axisName == "Horizontal"
             ? Held(KeyCode.D, KeyCode.RightArrow) - Held(KeyCode.A, KeyCode.LeftArrow)
